@@ -22,6 +22,7 @@ namespace InstGlobal.Tests
 
             Assert.Equal("int a = 1; " + Environment.NewLine + "int b = \"// kept\";\n",
                 GlobalExtensions.RemoveCSharpComments(source));
+            Assert.Equal("int c = 3; " + Environment.NewLine, GlobalExtensions.RemoveCSharpComments("int c = 3; // last line"));
         }
 
         [Fact]

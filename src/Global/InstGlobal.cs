@@ -128,7 +128,7 @@ namespace InstGlobal
         public static string RemoveCSharpComments(string source)
         {
             string result = Regex.Replace(source,
-                @"/\*(.*?)\*/|//(.*?)\r?\n|""((\\[^\n]|[^""\n])*)""|@(""[^""]*"")+", me => {
+                @"/\*(.*?)\*/|//(.*?)(\r?\n|$)|""((\\[^\n]|[^""\n])*)""|@(""[^""]*"")+", me => {
                     if (me.Value.StartsWith("/*") || me.Value.StartsWith("//"))
                         return me.Value.StartsWith("//") ? Environment.NewLine : "";
 
