@@ -114,12 +114,12 @@ namespace InstGlobal
         {
             using (MD5CryptoServiceProvider md5CryptoService = new MD5CryptoServiceProvider())
             {
-                byte[] insData = Encoding.ASCII.GetBytes(source);
-                insData = md5CryptoService.ComputeHash(insData);
+                byte[] data = Encoding.ASCII.GetBytes(source);
+                data = md5CryptoService.ComputeHash(data);
 
                 string result = String.Empty;
 
-                for (int i = 0; i < insData.Length; i++) result += insData[i].ToString("x2").ToLower();
+                for (int i = 0; i < data.Length; i++) result += data[i].ToString("x2").ToLower();
 
                 return result;
             }
@@ -128,11 +128,11 @@ namespace InstGlobal
         public static string RemoveCSharpComments(string source)
         {
             string result = Regex.Replace(source,
-                @"/\*(.*?)\*/|//(.*?)(\r?\n|$)|""((\\[^\n]|[^""\n])*)""|@(""[^""]*"")+", me => {
-                    if (me.Value.StartsWith("/*") || me.Value.StartsWith("//"))
-                        return me.Value.StartsWith("//") ? Environment.NewLine : "";
+                @"/\*(.*?)\*/|//(.*?)(\r?\n|$)|""((\\[^\n]|[^""\n])*)""|@(""[^""]*"")+", match => {
+                    if (match.Value.StartsWith("/*") || match.Value.StartsWith("//"))
+                        return match.Value.StartsWith("//") ? Environment.NewLine : "";
 
-                    return me.Value;
+                    return match.Value;
                 }, RegexOptions.Singleline);
 
             return result;
