@@ -146,7 +146,7 @@ namespace InstGlobal
         {
             try
             {
-                UriBuilder tmpUri = new UriBuilder(url);
+                new UriBuilder(url);
             }
             catch (Exception exc)
             {
@@ -160,8 +160,7 @@ namespace InstGlobal
         {
             try
             {
-                Screen[] screens = Screen.AllScreens;
-                foreach (Screen screen in screens)
+                foreach (Screen screen in Screen.AllScreens)
                 {
                     Rectangle formRectangle = new Rectangle(form.Left, form.Top, form.Width, form.Height);
                     if (screen.WorkingArea.Contains(formRectangle)) 

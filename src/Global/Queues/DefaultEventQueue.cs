@@ -47,14 +47,13 @@ namespace InstGlobal.Queues
                         action != null;
                         action = Dequeue())
                     {
-                        var act = action;
                         try
                         {
-                            act();
+                            action();
                         }
                         catch (Exception e)
                         {
-                            Logger.WriteE(e.Message + ", Error in " + 0 + " DefaultEventQueue.EventThread " + _name);
+                            Logger.WriteE(e.Message + ", Error in 0 DefaultEventQueue.EventThread " + _name);
                         }
                     }
 
