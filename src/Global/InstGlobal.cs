@@ -1,11 +1,8 @@
 using System;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-
-using System.Security.Cryptography.X509Certificates;
 
 using Microsoft.Win32;
 using System.Drawing;
